@@ -625,7 +625,7 @@ namespace Assets.Source.Masters
 
             // The next level is only opened if it is still locked, so levels already cleared keep
             // their state. The last level has no next one.
-            if (DataContainer.instance.currentLevel < DataContainer.instance.levelSettings.Length - 1 && DataContainer.instance.levelSettings[DataContainer.instance.currentLevel + 1].state == DataContainer.LevelSettings.LevelState.Locked)
+            if (DataContainer.instance.currentLevel < DataContainer.instance.levelSettings.Length - 1 && DataContainer.instance.levelSettings[DataContainer.instance.currentLevel + 1].state == DataContainer.LevelSettings.LevelState.Close)
             {
                 DataContainer.instance.levelSettings[DataContainer.instance.currentLevel + 1].state = DataContainer.LevelSettings.LevelState.Open;
             }

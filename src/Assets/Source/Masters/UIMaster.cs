@@ -51,7 +51,7 @@ namespace Assets.Source.Masters
 
         void Update()
         {
-            if (GameMaster.instance.countTime && DataContainer.instance.gameMode == DataContainer.GameModes.CAMPAIGN)
+            if (GameMaster.instance.countTime && DataContainer.instance.gameMode == DataContainer.GameModes.CAREER)
             {
                 foreach (var txt in timerTexts)
                 {
@@ -140,7 +140,7 @@ namespace Assets.Source.Masters
         public void StartFreeride()
         {
             DataContainer.instance.gameMode = DataContainer.GameModes.FREERIDE;
-            tutorCanvas.nextState = GameMaster.GameState.LevelsMenu;
+            tutorCanvas.nextState = GameMaster.GameState.StartLevel;
             tutorCanvas.UpdateTutorText(DataContainer.instance.freerideTutorialMessages);
             AudioMaster.instance.ButtonClick();
             // The steering choice screen is shown only on the first freeride start; otherwise the
