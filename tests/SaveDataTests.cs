@@ -8,9 +8,12 @@ using Xunit;
 
 public class SaveDataTests
 {
-    static DataContainer NewContainer()
+    readonly string folder = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid());
+
+    // A DataContainer asset whose save folder is this test's own.
+    DataContainer Container()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid()));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
         var data = ScriptableObject.CreateInstance<DataContainer>();
         data.upgradesData = new DataContainer.UpgradesData();
         data.levelSettings = new[] { new DataContainer.LevelSettings { bonus = 100 }, new DataContainer.LevelSettings { bonus = 200 } };
@@ -21,7 +24,7 @@ public class SaveDataTests
     [Fact]
     public void SavedProgressComesBackButLevelRulesComeFromTheAsset()
     {
-        var saved = NewContainer();
+        var saved = Container();
         saved.userCash = 750;
         saved.currentLevel = 1;
         saved.controlType = DataContainer.ControlTypes.GYRO;
@@ -29,8 +32,8 @@ public class SaveDataTests
         saved.levelSettings[1].state = DataContainer.LevelSettings.LevelState.Open;
         saved.saveContainer();
 
-        var loaded = ScriptableObject.CreateInstance<DataContainer>();
-        loaded.levelSettings = new[] { new DataContainer.LevelSettings { bonus = 111 }, new DataContainer.LevelSettings { bonus = 222 } };
+        var loaded = Container();
+        loaded.levelSettings[1].bonus = 222;
         loaded.loadContainer();
 
         Assert.Equal((750, 1, DataContainer.ControlTypes.GYRO, 2), (loaded.userCash, loaded.currentLevel, loaded.controlType, loaded.upgradesData.engine));
@@ -41,23 +44,13 @@ public class SaveDataTests
     [Fact]
     public void UnreadableSaveFileIsWrittenAnew()
     {
-        var data = NewContainer();
-        string path = Path.Combine(Application.persistentDataPath, "GameData.dat");
-        File.WriteAllText(path, "not a save file");
+        var data = Container();
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameData.dat"), "not a save file");
         data.userCash = 30;
-
         data.loadContainer();
 
-        var reloaded = NewContainerAt(Path.GetDirectoryName(path));
+        var reloaded = Container();
+        reloaded.loadContainer();
         Assert.Equal(30, reloaded.userCash);
-    }
-
-    static DataContainer NewContainerAt(string folder)
-    {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
-        var data = ScriptableObject.CreateInstance<DataContainer>();
-        data.levelSettings = new[] { new DataContainer.LevelSettings(), new DataContainer.LevelSettings() };
-        data.loadContainer();
-        return data;
     }
 }

@@ -13,6 +13,9 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         static bool loading;
+
+        // The scene's objects, in the order they were made.
+        public static IReadOnlyList<GameObject> Objects => objects;
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         // Between BeginLoad and EndLoad objects are built and wired as a scene file holds them;

@@ -81,6 +81,8 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>() => components.Where(c => c).OfType<T>().ToArray();
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         // Awake and OnEnable at once on an active object; Start comes before its first Update.

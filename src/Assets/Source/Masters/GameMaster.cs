@@ -214,6 +214,12 @@ namespace Assets.Source.Masters
                 }
             }
 
+            // The CargoCollider of the previous run goes too, or a restart would count cargo twice.
+            if (cargoSpawnPoint.GetComponent<CargoCollider>())
+            {
+                Destroy(cargoSpawnPoint.GetComponent<CargoCollider>());
+            }
+
             // The car is deactivated before its gear and steering are reset, and the spawn methods
             // activate it again at the new point.
             playerCarGO.SetActive(false);
