@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // Calls the named message on the component, private ones included, when it has one.
-        public static void Send(Component c, string message, params object[] args)
+        internal static void Send(Component c, string message, params object[] args)
         {
             var key = (c.GetType(), message, args.Length);
             if (!methods.TryGetValue(key, out var method))
