@@ -174,14 +174,16 @@ static class Scene
         ui.diffLockOffButton = MakeButton("DiffLockOff", game, ui.DiffLock).gameObject;
         ui.diffLockOnButton = Hidden(MakeButton("DiffLockOn", game, ui.DiffLock).gameObject);
 
+        // The crane and drive buttons switch between the crane UI and the drive mode; the driving
+        // controls stay, so a start in crane mode (which hides the crane UI) never leaves the player without them.
         var drive = Make("DriveUI", game);
         drive.AddComponent<DriveMode>().playerCarGO = truck;
         ui.CraneUI = Hidden(Make("CraneUI", game));
         ui.CraneUI.AddComponent<CraneMode>().playerCarGO = truck;
-        ui.craneButton = MakeButton("CraneButton", drive, () => { drive.SetActive(false); ui.CraneUI.SetActive(true); }).gameObject;
+        ui.craneButton = MakeButton("CraneButton", game, () => { drive.SetActive(false); ui.CraneUI.SetActive(true); }).gameObject;
         MakeButton("DriveButton", ui.CraneUI, () => { ui.CraneUI.SetActive(false); drive.SetActive(true); });
-        ui.steeringWheel = (RectTransform)Make("SteeringWheel", drive, typeof(RectTransform)).transform;
-        ui.inputs = new[] { "LeftArrow", "RightArrow", "Gas", "Brake" }.Select(n => Make(n, drive, typeof(ButtonMovement)).AddComponent<RCCUIController>()).ToArray();
+        ui.steeringWheel = (RectTransform)Make("SteeringWheel", game, typeof(RectTransform)).transform;
+        ui.inputs = new[] { "LeftArrow", "RightArrow", "Gas", "Brake" }.Select(n => Make(n, game, typeof(ButtonMovement)).AddComponent<RCCUIController>()).ToArray();
         ui.arrows = new[] { ui.inputs[0].gameObject, ui.inputs[1].gameObject };
         ui.timerTexts = new[] { MakeText("Timer", Make("TimerPanel", game)) };
         ui.crashCounter = MakeText("Crashes", Make("CrashPanel", game));
