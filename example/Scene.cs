@@ -39,8 +39,6 @@ static class Scene
         return button;
     }
 
-    static Text MakeText(string name, GameObject parent) => Make(name, parent).AddComponent<Text>();
-
     static T Made<T>(string name, GameObject parent) where T : Component => Make(name, parent).AddComponent<T>();
 
     public static void Build()
@@ -156,7 +154,7 @@ static class Scene
         MakeButton("Back", levelsMenu, ui.OpenStartMenu);
 
         ui.tutorCanvas = Hidden(Make("Tutorial", canvas)).AddComponent<Tutorial>();
-        ui.tutorCanvas.messageText = MakeText("TutorialText", ui.tutorCanvas.gameObject);
+        ui.tutorCanvas.messageText = Made<Text>("TutorialText", ui.tutorCanvas.gameObject);
         MakeButton("OK", ui.tutorCanvas.gameObject, ui.CloseTutorial);
 
         ui.chooseSteeringScreen = Hidden(Make("SteeringChoice", canvas));
@@ -185,15 +183,15 @@ static class Scene
         ui.steeringWheel = (RectTransform)Make("SteeringWheel", game, typeof(RectTransform)).transform;
         ui.inputs = new[] { "LeftArrow", "RightArrow", "Gas", "Brake" }.Select(n => Make(n, game, typeof(ButtonMovement)).AddComponent<RCCUIController>()).ToArray();
         ui.arrows = new[] { ui.inputs[0].gameObject, ui.inputs[1].gameObject };
-        ui.timerTexts = new[] { MakeText("Timer", Make("TimerPanel", game)) };
-        ui.crashCounter = MakeText("Crashes", Make("CrashPanel", game));
+        ui.timerTexts = new[] { Made<Text>("Timer", Make("TimerPanel", game)) };
+        ui.crashCounter = Made<Text>("Crashes", Make("CrashPanel", game));
 
         MakeButton("Resume", pause, ui.PauseOff);
         MakeButton("Restart", pause, ui.Restart);
         MakeButton("MainMenu", pause, ui.ToMainMenu);
         SteeringButtons(ui, pause);
 
-        ui.bonusText = MakeText("BonusText", win);
+        ui.bonusText = Made<Text>("BonusText", win);
         ui.nextLevelButton = MakeButton("NextLevel", win, ui.NextLevel);
         MakeButton("Restart", win, ui.Restart);
         MakeButton("MainMenu", win, ui.ToMainMenu);
@@ -201,7 +199,7 @@ static class Scene
         MakeButton("MainMenu", lose, ui.ToMainMenu);
 
         rescue.rescuePopup = Hidden(Make("RescuePopup", canvas));
-        rescue.rescuePriceText = MakeText("RescuePrice", rescue.rescuePopup);
+        rescue.rescuePriceText = Made<Text>("RescuePrice", rescue.rescuePopup);
         rescue.callButton = MakeButton("Call", rescue.rescuePopup, rescue.CallBtnClick);
         MakeButton("Cancel", rescue.rescuePopup, rescue.CancelBtnClick);
         rescue.rescuePrice = 200;
@@ -209,14 +207,14 @@ static class Scene
         var shop = garage.AddComponent<UpgradeMaster>();
         shop.prices = new[] { 0, 500, 1000, 2000 };
         shop.engineBtn = MakeButton("Engine", garage, shop.UpgradeEngine);
-        shop.enginePriceText = MakeText("EnginePrice", garage);
-        shop.engineLevelText = MakeText("EngineLevel", garage);
+        shop.enginePriceText = Made<Text>("EnginePrice", garage);
+        shop.engineLevelText = Made<Text>("EngineLevel", garage);
         shop.brakesBtn = MakeButton("Brakes", garage, shop.UpgradeBrakes);
-        shop.brakesPriceText = MakeText("BrakesPrice", garage);
-        shop.brakesLevelText = MakeText("BrakesLevel", garage);
+        shop.brakesPriceText = Made<Text>("BrakesPrice", garage);
+        shop.brakesLevelText = Made<Text>("BrakesLevel", garage);
         shop.tiresBtn = MakeButton("Tires", garage, shop.UpgradeTires);
-        shop.tiresPriceText = MakeText("TiresPrice", garage);
-        shop.tiresLevelText = MakeText("TiresLevel", garage);
+        shop.tiresPriceText = Made<Text>("TiresPrice", garage);
+        shop.tiresLevelText = Made<Text>("TiresLevel", garage);
         MakeButton("CloseGarage", garage, () => garage.SetActive(false));
 
         Host.EndLoad();
