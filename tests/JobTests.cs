@@ -187,10 +187,11 @@ public class JobTests
     }
 
     [Fact]
-    public void FreerideStartsAtTheFifthPointWithFinishesLogsAndTimedAds()
+    public void FreerideStartsAtTheFifthPointWithFinishesLogsTimedAdsAndNoTimeLimit()
     {
-        ToStartMenu();
-        Run("click Levels", "click Freeride");
+        // From a level with a time limit, whose timer must not carry over.
+        StartLevel(2);
+        Run("click Pause", "click PauseScreen/MainMenu", "click Freeride");
         Assert.True(Active("SteeringChoice"));
         Run("click SteeringChoice/Wheel");
         Assert.Equal(Data.freerideTutorialMessages[0], Text("TutorialText"));
@@ -203,6 +204,7 @@ public class JobTests
 
         Run("put FreerideLog(Clone)#1 0 0 -50");
         string later = Run("wait 300");
+        Assert.Equal(State.Play, GameState);
         Assert.Contains("[ads] an interstitial ad was shown", later);
         Assert.Equal(3, Count("FreerideLog(Clone)"));
     }

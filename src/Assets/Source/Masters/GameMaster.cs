@@ -287,6 +287,7 @@ namespace Assets.Source.Masters
             StopAllCoroutines();
             enableCargo = false;
             enableCrashes = false;
+            countTime = false;
             explosionGO.SetActive(false);
             trailer.transform.localPosition = new Vector3(0, 0, -6.09f);
             trailer.transform.localRotation = Quaternion.identity;
