@@ -228,6 +228,13 @@ public class JobTests
         Assert.Equal(new Vector3(398.13f, 1.92f, 10), Position("FreerideLog(Clone)#1"));
         Assert.Equal(1, Time.timeScale);
         Assert.False(Active("RescuePopup"));
+
+        // At another heading the logs on the bed are recorded too, and one destroyed since is skipped.
+        Run("turn Truck 0 0 0", "put FreerideLog(Clone)#1 400 1.92 8.13", "put FreerideLog(Clone)#2 400.5 1.92 8.13", "enter RescuePoint1 Truck");
+        Run("put FreerideLog(Clone)#1 0 0 0", "put FreerideLog(Clone)#2 400 1 50", "wait 300");
+        Data.userCash = 300;
+        Run("click Rescue", "click Call");
+        Assert.Equal(new Vector3(400, 1.92f, 8.13f), Position("FreerideLog(Clone)#1"));
     }
 
     [Fact]

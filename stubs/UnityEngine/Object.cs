@@ -62,7 +62,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public GameObject gameObject => this;
-        public bool activeSelf => active;
+        public bool activeSelf => destroyed ? throw new MissingReferenceException("The GameObject " + name + " has been destroyed but is still read.") : active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -250,4 +250,10 @@ namespace UnityEngine
     }
 
     public class RectTransform : Transform { }
+
+    // As in Unity, thrown when a destroyed object is read.
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
 }

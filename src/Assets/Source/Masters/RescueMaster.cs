@@ -51,9 +51,9 @@ namespace Assets.Source.Masters
             respInfo.canSpawn = true;
 
             var boxCol = GameMaster.instance.cargoSpawnPoint.GetComponent<BoxCollider>();
-            // Box center sits offset from the car pivot in world axes, so the offset does not
-            // rotate with the truck.
-            var centerPos = playerCarPos + new Vector3(-1.872f, 1.918f, 0);
+            // Box center sits on the cargo bed, up and behind the car pivot in the car's own axes,
+            // so the offset turns with the truck.
+            var centerPos = playerCarPos + playerCarRot * new Vector3(0, 1.918f, -1.872f);
 
             // The box is yawed 90 degrees from the car so it lines up with the cargo bed.
             var boxRotation = Quaternion.Euler(playerCarRot.eulerAngles.x, playerCarRot.eulerAngles.y+90f,
@@ -90,7 +90,7 @@ namespace Assets.Source.Masters
                 {
                     // Logs that are inactive or destroyed are skipped, though destroyed ones still
                     // stay in the list.
-                    if(log.logGO.activeSelf)
+                    if(log.logGO && log.logGO.activeSelf)
                     {
                         log.logGO.transform.position = log.logPos;
                         log.logGO.transform.rotation = log.logRot;
