@@ -9,6 +9,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
+        public Vector3 velocity;
         public RigidbodyInterpolation interpolation;
     }
 

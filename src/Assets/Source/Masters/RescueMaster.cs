@@ -124,10 +124,13 @@ namespace Assets.Source.Masters
             // Resetting back player position and rotation
             rcc.transform.position = respInfo.playerPos;
             rcc.transform.rotation = respInfo.playerRot;
+            // Stopped too, so it keeps no momentum from before the rescue
+            rcc.GetComponent<Rigidbody>().velocity = Vector3.zero;
 
             // Resetting back trailer position and rotation
             GameMaster.instance.trailer.transform.localPosition = respInfo.trailerPos;
             GameMaster.instance.trailer.transform.localRotation = respInfo.trailerRot;
+            GameMaster.instance.trailer.GetComponent<Rigidbody>().velocity = Vector3.zero;
 
             RespawnLog();
 

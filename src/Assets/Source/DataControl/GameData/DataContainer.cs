@@ -189,7 +189,7 @@ namespace Assets.Source.DataControl.GameData
 				upgradesData = resourcesDataObject.upgradesData;
 				controlType = resourcesDataObject.controlType;
 
-				for (int i = 0; i < resourcesDataObject.levelSettings.Length; i++)
+				for (int i = 0; i < resourcesDataObject.levelSettings.Length && i < levelSettings.Length; i++)
 				{
 					resourcesDataObject.levelSettings[i].night = levelSettings[i].night;
 
@@ -217,7 +217,7 @@ namespace Assets.Source.DataControl.GameData
 					levelSettings = resourcesDataObject.levelSettings;
 				else
 				{
-					for (int i = 0; i < resourcesDataObject.levelSettings.Length; i++)
+					for (int i = 0; i < resourcesDataObject.levelSettings.Length && i < levelSettings.Length; i++)
 						this.levelSettings[i] = resourcesDataObject.levelSettings[i];
 				}
 
