@@ -10,7 +10,7 @@ public class RescueCheckPoint : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            RescueMaster.instance.AddPlayerPosintion();
+            RescueMaster.instance.AddPlayerPosition();
         }
     }
 }

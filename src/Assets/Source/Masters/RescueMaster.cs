@@ -31,7 +31,7 @@ namespace Assets.Source.Masters
 		}
 
 		// Storing player position for "respoint command" when hit with wall or anything
-		public void AddPlayerPosintion()
+		public void AddPlayerPosition()
         {
             // Storing logs content and cars
             #region Player Car Info         // Storing player car info
