@@ -20,7 +20,7 @@ namespace Assets.Source.Audio
             instance = this;
         }
 
-        public void PLayLevelBG()
+        public void PlayLevelBG()
         {
             levelBG.Play();
         }

@@ -103,7 +103,7 @@ namespace Assets.Source.Masters
             });
 
             AudioMaster.instance.StopPlaying();
-            AudioMaster.instance.PLayLevelBG();
+            AudioMaster.instance.PlayLevelBG();
 
             // LowGear and DiffLock toggle the state in GameMaster, so calling them when the flag
             // is already set flips it off; the buttons end up matching that new state.
