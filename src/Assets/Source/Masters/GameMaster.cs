@@ -597,11 +597,11 @@ namespace Assets.Source.Masters
             // oldPosY is sampled every fallTime (0.2 s) in Update, so this is the height lost over
             // at most the last 0.2 s. With fallDelta 0.15 a drop of 0.15 units or more inside that
             // window counts as a fatal fall on impact.
-            float falldelta = oldPosY - playerCarGO.transform.position.y;
+            float fallDistance = oldPosY - playerCarGO.transform.position.y;
             // Any one of three conditions ends the run: the crash limit is reached, the car fell
             // while hitting, or it hit faster than crashSpeedLimit. The Play check keeps a crash
             // during an explosion or end screen from starting a second explosion.
-            if (crashCounter >= crashLimit || falldelta >= fallDelta || playerCarGO.GetComponent<RCCCarControllerV2>().speed > crashSpeedLimit)
+            if (crashCounter >= crashLimit || fallDistance >= fallDelta || playerCarGO.GetComponent<RCCCarControllerV2>().speed > crashSpeedLimit)
             {
                 if (gameState == GameState.Play)
                 {
