@@ -31,9 +31,9 @@ public class UpgradeMaster : MonoBehaviour
 
     void UpdateAll()
     {
-        UpdateButton(ref this.engineLevelText, ud.engine, ref engineBtn, ref this.enginePriceText);
-        UpdateButton(ref this.brakesLevelText, ud.brakes, ref brakesBtn, ref this.brakesPriceText);
-        UpdateButton(ref this.tiresLevelText, ud.tires, ref tiresBtn, ref this.tiresPriceText);
+        UpdateButton(ref engineLevelText, ud.engine, ref engineBtn, ref enginePriceText);
+        UpdateButton(ref brakesLevelText, ud.brakes, ref brakesBtn, ref brakesPriceText);
+        UpdateButton(ref tiresLevelText, ud.tires, ref tiresBtn, ref tiresPriceText);
     }
 
 

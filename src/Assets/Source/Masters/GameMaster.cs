@@ -189,7 +189,7 @@ namespace Assets.Source.Masters
             GameObject[] cargos = GameObject.FindGameObjectsWithTag("Cargo");
             foreach(GameObject crg in cargos)
             {
-                Destroy(crg.gameObject);
+                Destroy(crg);
                 Debug.Log(" Fdfddddddd");
             }
 
@@ -411,7 +411,7 @@ namespace Assets.Source.Masters
             }
 
             crashLimit = ls.crashCount;
-            countTime = ls.timeLimit > 0 ? true : false;
+            countTime = ls.timeLimit > 0;
             timer = ls.timeLimit;
 
             crashCounter = 0;
@@ -491,7 +491,7 @@ namespace Assets.Source.Masters
                 yield return new WaitForSeconds(0.3f);
                 for (int i = 0; i < 10; i ++)
                 {
-                    GameObject log = Instantiate(logFreeridePrefab, sp.position, sp.rotation);
+                    Instantiate(logFreeridePrefab, sp.position, sp.rotation);
                 }
             }
         }

@@ -78,8 +78,7 @@ namespace Assets.Source.Masters
 
         public void AddLog(Vector3 pos, Quaternion rot, GameObject go)
         {
-            var tempLogInfo = new RespawnInfo.LogsInfo(go, pos, rot);
-            respInfo.logsInfo.Add(tempLogInfo);
+            respInfo.logsInfo.Add(new RespawnInfo.LogsInfo(go, pos, rot));
         }
 
         public void RespawnLog()
