@@ -56,7 +56,7 @@ namespace Assets.Source.Masters
                 foreach (var txt in timerTexts)
                 {
                     // Timer panels are hidden by StartGame and shown again here once counting
-                    // starts in campaign mode.
+                    // starts in career mode.
                     if (!txt.transform.parent.gameObject.activeSelf)
                         txt.transform.parent.gameObject.SetActive(true);
 
